@@ -56,9 +56,8 @@ namespace SolsaLin {
 
 		/// <summary>
 		/// Maps a control type name to the UIA control type id that is matched against
-		/// CurrentControlType. Names must match exactly and case-sensitively. "Checkbox" is the
-		/// only spelling accepted, so "CheckBox" or "button" falls through to the final id. A null
-		/// name throws NullReferenceException.
+		/// CurrentControlType. Names must match exactly and case-sensitively, so "Checkbox" or
+		/// "button" falls through to the final id. A null name throws NullReferenceException.
 		/// </summary>
 		public static int GetControlTypeId(string controlTypeName) {
 			if (controlTypeName.Equals("Button")) return 50000;
@@ -69,7 +68,7 @@ namespace SolsaLin {
 			if (controlTypeName.Equals("ToolBar")) return 50021;
 			if (controlTypeName.Equals("Tab")) return 50018;
 			if (controlTypeName.Equals("Calendar")) return 50001;
-			if (controlTypeName.Equals("Checkbox")) return 50002;
+			if (controlTypeName.Equals("CheckBox")) return 50002;
 			if (controlTypeName.Equals("ComboBox")) return 50003;
 			if (controlTypeName.Equals("Custom")) return 50025;
 			if (controlTypeName.Equals("DataGrid")) return 50028;

@@ -94,7 +94,7 @@ namespace SolsaLin
                                     // The type needs a public constructor taking one object and a
                                     // public string[] property named array; anything else is
                                     // written to the console and the extra options are skipped.
-                                    Type t = Type.GetType(dropdownAddArrayFromType.FullName);
+                                    Type t = dropdownAddArrayFromType;
                                     Type[] cTypes = { typeof(object) };
                                     object inst = t.GetConstructor(cTypes).Invoke(new object[] { null });
                                     foreach (String par in (string[])t.GetProperty("array").GetValue(inst, null))
@@ -144,11 +144,9 @@ namespace SolsaLin
                         }
                         if (addCustomButton)
                         {
-                            // The handler function is named after the method, so two custom
-                            // buttons on one method define the same function and the last one
-                            // wins.
-                            get_objects += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"" + method_name + "clickHandler(($(this).prev('label').find('a')))\">" + customButtonName + "</button>"
-                                         + "<script>function " + method_name + "clickHandler(value) {" + customButtonJS + "}</script>";
+                            // The handler function is named after the method and the parameter.
+                            get_objects += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"" + method_name + parameter.Name + "clickHandler(($(this).prev('label').find('a')))\">" + customButtonName + "</button>"
+                                         + "<script>function " + method_name + parameter.Name + "clickHandler(value) {" + customButtonJS + "}</script>";
  
                         }
 
@@ -162,7 +160,7 @@ namespace SolsaLin
                 {
                     // Templates are read relative to the working directory, not the assembly
                     // location.
-                    string genericElementForScope = File.ReadAllText(Directory.GetCurrentDirectory() + "\\Frontend\\RobotBlocks\\genericLayoutWithScope.html");
+                    string genericElementForScope = File.ReadAllText(Path.Combine(Directory.GetCurrentDirectory(), "Frontend", "RobotBlocks", "genericLayoutWithScope.html"));
 
                     // Fills the three placeholders by plain text replacement; every occurrence is
                     // replaced.
@@ -170,7 +168,7 @@ namespace SolsaLin
                 }
                 else
                 {
-                    string genericElementForNoScopeInstruction = File.ReadAllText(Directory.GetCurrentDirectory() + "\\Frontend\\RobotBlocks\\genericLayoutNoScope.html");
+                    string genericElementForNoScopeInstruction = File.ReadAllText(Path.Combine(Directory.GetCurrentDirectory(), "Frontend", "RobotBlocks", "genericLayoutNoScope.html"));
 
                     result = genericElementForNoScopeInstruction.Replace("{findMethod.Name}", findMethod.Name).Replace("{titleOnTile}", titleOnTile).Replace("{instructionLine}", get_objects);
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace SyraNia
 {
@@ -29,8 +30,8 @@ namespace SyraNia
     }
 
     /// <summary>
-    /// The flag is passed by value, so a true argument spins forever and a false one returns at
-    /// once; changes to busy are never seen.
+    /// With a true argument, spins while the shared busy flag is set, reading it afresh on every
+    /// pass; a false one returns at once.
     /// </summary>
     public static void busyWait(bool isbusy)
     {
@@ -38,8 +39,9 @@ namespace SyraNia
       {
         do
         {
+          Thread.MemoryBarrier();
         }
-        while (isbusy.Equals(true));
+        while (isbusy.Equals(true) && busy);
       }
       catch (Exception)
       {
