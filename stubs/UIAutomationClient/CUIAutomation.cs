@@ -55,8 +55,8 @@ namespace UIAutomationClient
 
             public IUIAutomationElement GetFirstChildElement(IUIAutomationElement element)
             {
-                var children = ((UIAutomationElement)element).Snapshot();
-                return children.Length > 0 ? children[0] : null;
+                var children = ((UIAutomationElement)element).children;
+                return children.Count > 0 ? children[0] : null;
             }
 
             public IUIAutomationElement GetNextSiblingElement(IUIAutomationElement element)
@@ -66,9 +66,8 @@ namespace UIAutomationClient
                 {
                     return null;
                 }
-                var siblings = parent.Snapshot();
-                int index = Array.IndexOf(siblings, element);
-                return index + 1 < siblings.Length ? siblings[index + 1] : null;
+                int index = parent.children.IndexOf((UIAutomationElement)element);
+                return index + 1 < parent.children.Count ? parent.children[index + 1] : null;
             }
         }
     }

@@ -28,11 +28,8 @@ namespace UIAutomationClient
 
         public void Add(UIAutomationElement child)
         {
-            lock (children)
-            {
-                child.parent = this;
-                children.Add(child);
-            }
+            child.parent = this;
+            children.Add(child);
         }
 
         /// <summary>
@@ -47,21 +44,13 @@ namespace UIAutomationClient
 
         static void Collect(UIAutomationElement element, Func<IUIAutomationElement, bool> test, List<IUIAutomationElement> found)
         {
-            foreach (var child in element.Snapshot())
+            foreach (var child in element.children)
             {
                 if (test(child))
                 {
                     found.Add(child);
                 }
                 Collect(child, test, found);
-            }
-        }
-
-        internal UIAutomationElement[] Snapshot()
-        {
-            lock (children)
-            {
-                return children.ToArray();
             }
         }
 
