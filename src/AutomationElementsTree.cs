@@ -27,7 +27,7 @@ namespace SolsaLin {
 		static public IUIAutomationElement TopLevel(IUIAutomationElement element) {
 
 			var root = automation.GetRootElement();
-			if (element == automation.GetRootElement()) {
+			if (automation.CompareElements(element, root) == 1) {
 				return element;
 			}
 			while (true) {

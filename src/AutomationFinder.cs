@@ -103,8 +103,8 @@ namespace SolsaLin
                 {
                     try
                     {
-                        // Steps n+1 times, so [0] moves one sibling and [2] moves three.
-                        for (int i=followingSiblingIndex;0<=i;i--) 
+                        // [n] takes the nth matching sibling; without an index, or with [0], the first.
+                        for (int i=Math.Max(followingSiblingIndex, 1);0<i;i--) 
                         if (childXpathControl.Equals("following-sibling::*"))
                         {
                             element = AutomationElementsTree.GetFollowingSibling(element, x =>
@@ -130,9 +130,10 @@ namespace SolsaLin
                     }
                     catch (Exception e)
                     {
-                        // A failed sibling step is logged and the remaining segments continue from
-                        // the last element reached.
+                        // A failed sibling step is logged and leaves no element, as a sibling that
+                        // is not found does.
                         Console.WriteLine("child error: ".Replace("/", "") + e.Message);
+                        element = null;
                     }
                 }
                 else

@@ -48,9 +48,8 @@ namespace SolsaLin
                 // .net is LittleEndian all the way, so reverse the array if the combined system is LittleEndian
                 var data = GetBigEndianBytes(timeStepMatching);
 
-                // Create the reusable HMACSHA1 and inject the secret key
-                HMACSHA1 hmacSha1;
-                hmacSha1 = new HMACSHA1 { Key = key };
+                // Create the HMACSHA1 and inject the secret key
+                using HMACSHA1 hmacSha1 = new HMACSHA1 { Key = key };
 
                 // Create the hash using the (time) counter
                 var hash = hmacSha1.ComputeHash(data);
@@ -276,8 +275,8 @@ namespace SolsaLin
                 // .net is LittleEndian all the way, so reverse the array if the combined system is LittleEndian
                 var data = GetBigEndianBytes(timeStepMatching);
 
-                // Create the reusable HMACSHA1 and inject the secret key
-                HMACSHA1 hmacSha1 = new HMACSHA1 { Key = key };
+                // Create the HMACSHA1 and inject the secret key
+                using HMACSHA1 hmacSha1 = new HMACSHA1 { Key = key };
 
                 // Create the hash using the (time) counter
                 var hash = hmacSha1.ComputeHash(data);
@@ -504,8 +503,11 @@ namespace SolsaLin
 
             }
 
-            // Capitalize the first letter of the word.
-            finalWord = finalWord.Remove(1).ToUpper() + finalWord.Substring(1);
+            // Capitalize the first letter of the word, if it has one.
+            if (finalWord.Length > 0)
+            {
+                finalWord = finalWord.Remove(1).ToUpper() + finalWord.Substring(1);
+            }
 
             // Return the word.
             return finalWord;

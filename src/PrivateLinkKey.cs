@@ -60,7 +60,8 @@ namespace SolsaLin
                     // Array.Reverse turns BitConverter's little-endian output into that order.
                     byte[] counter = GetBigEndianBytes(timestepNumber);
 
-                    byte[] hash = new HMACSHA1 { Key = key }.ComputeHash(counter);
+                    using HMACSHA1 hmac = new HMACSHA1 { Key = key };
+                    byte[] hash = hmac.ComputeHash(counter);
 
                     // The low nibble of the last byte picks a start from 0 to 15. A SHA-1 hash is
                     // 20 bytes, so offset + 3 is at most 18 and stays in range.

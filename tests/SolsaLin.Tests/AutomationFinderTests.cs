@@ -50,13 +50,14 @@ namespace SolsaLin.Tests
         }
 
         [Fact]
-        public void FollowingSiblingStepsOnceAndOnceMorePerIndex()
+        public void FollowingSiblingTakesTheNthMatchAndFailsWithoutOne()
         {
             string open = "Desktop/Window[@Name='Finder Test Window']/Button[@Name='Open']/";
             Assert.Equal("hint", Find(open + "following-sibling::*"));
             Assert.Equal("saveButton", Find(open + "following-sibling::Button"));
-            Assert.Equal("closeButton", Find(open + "following-sibling::Button[1]"));
-            Assert.Equal("closeButton", Find(open + "following-sibling::*[@ClassName='Button'][1]"));
+            Assert.Equal("saveButton", Find(open + "following-sibling::Button[1]"));
+            Assert.Equal("closeButton", Find(open + "following-sibling::*[@ClassName='Button'][2]"));
+            Assert.Null(Find(open + "following-sibling::Button[@Name='Save (']"));
         }
 
         [Fact]
