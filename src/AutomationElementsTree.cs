@@ -49,9 +49,7 @@ namespace SolsaLin {
 		/// view.
 		/// </summary>
 		public static IUIAutomationElement ChildLevel(IUIAutomationElement element){
-			var child = element;
-			child = tree.GetFirstChildElement(child);
-			return child;
+			return tree.GetFirstChildElement(element);
 		}
 
 		/// <summary>

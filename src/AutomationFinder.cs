@@ -132,7 +132,7 @@ namespace SolsaLin
                     {
                         // A failed sibling step is logged and leaves no element, as a sibling that
                         // is not found does.
-                        Console.WriteLine("child error: ".Replace("/", "") + e.Message);
+                        Console.WriteLine("child error: " + e.Message);
                         element = null;
                     }
                 }
@@ -140,7 +140,7 @@ namespace SolsaLin
                 {
                     // A '*' segment searches descendants with attribute filters only; otherwise
                     // the type name is passed as well.
-                    if (childXpathControl.ToUpper().Equals("*"))
+                    if (childXpathControl.Equals("*"))
                     {
                         element = AutomationElementsTree.GetFirstDescendant(element, x =>
                                (!childXpathControlName.Equals(string.Empty) ? RegexMatcher.IsMatch(childXpathControlName, x.CurrentName) : true)
