@@ -16,7 +16,7 @@ namespace SolsaLin
 
         public InstructionConfig(MethodInfo findMethod, bool isScope, string titleOnTile, string description)
         {
-            String get_objects = string.Empty;
+            String instructionLine = string.Empty;
 
             string method_name = findMethod.Name;
 
@@ -36,7 +36,7 @@ namespace SolsaLin
                     // label and skips attribute lookup.
                     if (parameter.Name.ToUpper().Equals("SCOPENAME") & !isScope)
                     {
-                        get_objects += "<label class=\"scopename col-md-12\">" + parameter.Name + ": <a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"" + parameter.Name + "\">string.Empty</a></label>";
+                        instructionLine += "<label class=\"scopename col-md-12\">" + parameter.Name + ": <a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"" + parameter.Name + "\">string.Empty</a></label>";
                         continue;
                     }
                     try
@@ -64,27 +64,27 @@ namespace SolsaLin
                         Trace.WriteLine("Instruction '" + method_name + "' parameter '" + parameter.Name + "' type is '" + fieldType.ToString() + "'");
 
                         // A fresh id per field, used only in the dropdown's aria-labelledby.
-                        String get_fieldType = Guid.NewGuid().ToString("n");
-                        String get_ob = string.Empty;
+                        String dropdownId = Guid.NewGuid().ToString("n");
+                        String fieldMarkup = string.Empty;
                         if (isDropdown)
                         {
-                            String get_a = string.Empty;
+                            String dropdownItems = string.Empty;
 
-                            foreach (var use_a in dropdownArray)
+                            foreach (var option in dropdownArray)
                             {
-                                Object val_a = use_a;
+                                Object optionText = option;
                                 if (fieldType == typeof(string))
                                 {
                                     // String options are shown quoted, e.g. abc becomes "abc", so
                                     // a chosen value reads as a string literal.
-                                    val_a = string.Format("\"{0}\"", use_a);
+                                    optionText = string.Format("\"{0}\"", option);
                                 }
-                                if (val_a.ToString().ToLower() == "false" | val_a.ToString().ToLower() == "true")
+                                if (optionText.ToString().ToLower() == "false" | optionText.ToString().ToLower() == "true")
                                 {
-                                    val_a = val_a.ToString().ToLower();
+                                    optionText = optionText.ToString().ToLower();
                                 }
                                 
-                                get_a += "<a class=\"dropdown-item\" onclick=\"changeDir(($(this).parent().prev('a')), ($(this).text()))\" href=\"javascript:void(0)\">" + val_a.ToString() + "</a> ";
+                                dropdownItems += "<a class=\"dropdown-item\" onclick=\"changeDir(($(this).parent().prev('a')), ($(this).text()))\" href=\"javascript:void(0)\">" + optionText + "</a> ";
                             }
                             if (dropdownAddArrayFromType != null)
                             {
@@ -94,22 +94,21 @@ namespace SolsaLin
                                     // The type needs a public constructor taking one object and a
                                     // public string[] property named array; anything else is
                                     // written to the console and the extra options are skipped.
-                                    Type t = dropdownAddArrayFromType;
                                     Type[] cTypes = { typeof(object) };
-                                    object inst = t.GetConstructor(cTypes).Invoke(new object[] { null });
-                                    foreach (String par in (string[])t.GetProperty("array").GetValue(inst, null))
+                                    object inst = dropdownAddArrayFromType.GetConstructor(cTypes).Invoke(new object[] { null });
+                                    foreach (String option in (string[])dropdownAddArrayFromType.GetProperty("array").GetValue(inst, null))
                                     {
-                                        String val_a = par;
+                                        String optionText = option;
                                         if (fieldType == typeof(String))
                                         {
-                                            val_a = "\"" + par + "\"";
+                                            optionText = "\"" + option + "\"";
                                         }
-                                        if (val_a.ToString().ToLower() == "false" | val_a.ToString().ToLower() == "true")
+                                        if (optionText.ToLower() == "false" | optionText.ToLower() == "true")
                                         {
-                                            val_a = val_a.ToString().ToLower();
+                                            optionText = optionText.ToLower();
                                         }
    
-                                        get_a += "<a class=\"dropdown-item\" onclick=\"changeDir(($(this).parent().prev('a')), ($(this).text()))\" href=\"javascript:void(0)\">" + val_a.ToString() + "</a> ";
+                                        dropdownItems += "<a class=\"dropdown-item\" onclick=\"changeDir(($(this).parent().prev('a')), ($(this).text()))\" href=\"javascript:void(0)\">" + optionText + "</a> ";
                                     }
                                 }
                                 catch (Exception e)
@@ -120,7 +119,7 @@ namespace SolsaLin
 
                             if (enableCustomDropdownInput)
                             {
-                                get_a += "<div class=\"input-group sticky-top\">"
+                                dropdownItems += "<div class=\"input-group sticky-top\">"
                                         + "<input type=\"text\" class=\"form-control\" placeholder=\" input...\" aria-label=\"customDropdownValue\" aria-describedby=\"basic-addon2\" onkeyup=\"codeCompletion(this)\">"
                                         + "<div class=\"input-group-append\">"
                                         + "<button class=\"btn btn-outline-secondary\" type=\"button\" onclick=\"changeDir(($(this).parent().parent().parent().prev('a')), ($(this).parent().prev('input').val()))\">Submit</button>"
@@ -128,24 +127,24 @@ namespace SolsaLin
                                         + "</div>";
                             }
 
-                            get_ob = string.Format("<a class=\"btn btn-primary-custom btn-sm dropdown-toggle\" type=\"button\"  data-toggle=\"dropdown\" aria-haspopup=\"true\" aria-expanded=\"false\" robotinput=\"{0}\"> {1} </a>", parameter.Name, defaultValue)
-                                    + "<div class=\"dropdown-menu\" aria-labelledby=\"dropdown" + get_fieldType + "\" x-placement=\"bottom-start\" style=\"position: absolute; transform: translate3d(12px, 31px, 0px); top: 0px; left: 0px; will-change: transform;\">" + get_a + "</div>";
+                            fieldMarkup = string.Format("<a class=\"btn btn-primary-custom btn-sm dropdown-toggle\" type=\"button\"  data-toggle=\"dropdown\" aria-haspopup=\"true\" aria-expanded=\"false\" robotinput=\"{0}\"> {1} </a>", parameter.Name, defaultValue)
+                                    + "<div class=\"dropdown-menu\" aria-labelledby=\"dropdown" + dropdownId + "\" x-placement=\"bottom-start\" style=\"position: absolute; transform: translate3d(12px, 31px, 0px); top: 0px; left: 0px; will-change: transform;\">" + dropdownItems + "</div>";
                         }
                         else
                         {
-                            get_ob = string.Format("<a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"{0}\">{1}</a>", parameter.Name, defaultValue);
+                            fieldMarkup = string.Format("<a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"{0}\">{1}</a>", parameter.Name, defaultValue);
                         }
 
-                        get_objects += "<label class=\"col-md-12\">" + parameter.Name + ": " + get_ob + " </label>";
+                        instructionLine += "<label class=\"col-md-12\">" + parameter.Name + ": " + fieldMarkup + " </label>";
 
                         if (addIndicateOnScreenButton)
                         {
-                            get_objects += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"indicateOnScreen(($(this).prev('label').find('a')))\">Indicate on screen</button>";
+                            instructionLine += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"indicateOnScreen(($(this).prev('label').find('a')))\">Indicate on screen</button>";
                         }
                         if (addCustomButton)
                         {
                             // The handler function is named after the method and the parameter.
-                            get_objects += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"" + method_name + parameter.Name + "clickHandler(($(this).prev('label').find('a')))\">" + customButtonName + "</button>"
+                            instructionLine += "<button class=\"btn btn-sm btn-primary-custom\" onclick=\"" + method_name + parameter.Name + "clickHandler(($(this).prev('label').find('a')))\">" + customButtonName + "</button>"
                                          + "<script>function " + method_name + parameter.Name + "clickHandler(value) {" + customButtonJS + "}</script>";
  
                         }
@@ -153,7 +152,7 @@ namespace SolsaLin
                     }
                     catch (Exception)
                     {
-                        get_objects += "<label class=\"col-md-12\">" + parameter.Name + ": <a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"" + parameter.Name + "\">EMPTY</a></label>";
+                        instructionLine += "<label class=\"col-md-12\">" + parameter.Name + ": <a href = \"javascript:void(0)\"  onclick=\"editableInputs(this)\"  robotinput=\"" + parameter.Name + "\">EMPTY</a></label>";
                     }
                 }
                 if (isScope)
@@ -164,13 +163,13 @@ namespace SolsaLin
 
                     // Fills the three placeholders by plain text replacement; every occurrence is
                     // replaced.
-                    result = genericElementForScope.Replace("{findMethod.Name}", findMethod.Name).Replace("{titleOnTile}", titleOnTile).Replace("{instructionLine}", get_objects);
+                    result = genericElementForScope.Replace("{findMethod.Name}", findMethod.Name).Replace("{titleOnTile}", titleOnTile).Replace("{instructionLine}", instructionLine);
                 }
                 else
                 {
                     string genericElementForNoScopeInstruction = File.ReadAllText(Path.Combine(Directory.GetCurrentDirectory(), "Frontend", "RobotBlocks", "genericLayoutNoScope.html"));
 
-                    result = genericElementForNoScopeInstruction.Replace("{findMethod.Name}", findMethod.Name).Replace("{titleOnTile}", titleOnTile).Replace("{instructionLine}", get_objects);
+                    result = genericElementForNoScopeInstruction.Replace("{findMethod.Name}", findMethod.Name).Replace("{titleOnTile}", titleOnTile).Replace("{instructionLine}", instructionLine);
                 }
 
             }
