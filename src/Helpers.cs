@@ -450,7 +450,7 @@ namespace SolsaLin
         public Random rnd = new Random();
 
         // Answer a random number to the size of the List given.
-        private int RandomI(List<string> list)
+        private int RandomIndex(List<string> list)
         {
 
             // Pick a random number to the size of the list.
@@ -487,12 +487,12 @@ namespace SolsaLin
             {
 
                 // Get random number using the size of the list from either Consonants or Vowels to get a valid string.
-                int consonantRandom = RandomI(listOfConsonants);
-                int vowelRandom = RandomI(listOfVowels);
+                int consonantRandom = RandomIndex(listOfConsonants);
+                int vowelRandom = RandomIndex(listOfVowels);
 
                 // Pick a random value from our initial arrays.
-                consonant = listOfConsonants[consonantRandom].ToString();
-                vowel = listOfVowels[vowelRandom].ToString();
+                consonant = listOfConsonants[consonantRandom];
+                vowel = listOfVowels[vowelRandom];
 
                 // Assemble the letters into words.
                 finalWord = finalWord + consonant + vowel;
@@ -522,31 +522,31 @@ namespace SolsaLin
         {
 
             // The parts we are using to build our words.
-            string vowel = string.Empty;
-            string consonant = string.Empty;
+            string suffix = string.Empty;
+            string prefix = string.Empty;
 
             // Valid words in our words.
-            string[] consonants = new string[9] { "Sun", "Tor", "Den", "Fen", "Get", "My", "High", "Dry", "Fin"};
-            string[] vowels = new string[7] { "soft", "sung", "sept", "corp", "wave", "mon", "lin" };
+            string[] prefixes = new string[9] { "Sun", "Tor", "Den", "Fen", "Get", "My", "High", "Dry", "Fin"};
+            string[] suffixes = new string[7] { "soft", "sung", "sept", "corp", "wave", "mon", "lin" };
 
-            // Convert letters into a list.
-            List<string> listOfConsonants = new List<string>();
-            listOfConsonants.AddRange(consonants);
+            // Convert prefixes into a list.
+            List<string> listOfPrefixes = new List<string>();
+            listOfPrefixes.AddRange(prefixes);
 
-            // Convert vowels into a list.
-            List<string> listOfVowels = new List<string>();
-            listOfVowels.AddRange(vowels);
+            // Convert suffixes into a list.
+            List<string> listOfSuffixes = new List<string>();
+            listOfSuffixes.AddRange(suffixes);
 
-            // Get random number using the size of the list from either Consonants or Vowels to get a valid string.
-            int consonantRandom = RandomI(listOfConsonants);
-            int vowelRandom = RandomI(listOfVowels);
+            // Get random number using the size of the list from either Prefixes or Suffixes to get a valid string.
+            int prefixRandom = RandomIndex(listOfPrefixes);
+            int suffixRandom = RandomIndex(listOfSuffixes);
 
             // Pick a random value from our initial arrays.
-            consonant = listOfConsonants[consonantRandom].ToString();
-            vowel = listOfVowels[vowelRandom].ToString();
+            prefix = listOfPrefixes[prefixRandom];
+            suffix = listOfSuffixes[suffixRandom];
 
             // Return the word.
-            return consonant + vowel;
+            return prefix + suffix;
 
 
         }
@@ -563,11 +563,11 @@ namespace SolsaLin
 
 
             // Get random number using the size of the list.
-            int consonantRandom = RandomI(listOfNames);
+            int nameRandom = RandomIndex(listOfNames);
 
 
             // Return the word.
-            return listOfNames[consonantRandom].ToString();
+            return listOfNames[nameRandom];
 
 
         }
@@ -584,11 +584,11 @@ namespace SolsaLin
 
 
             // Get random number using the size of the list.
-            int consonantRandom = RandomI(listOfNames);
+            int nameRandom = RandomIndex(listOfNames);
 
 
             // Return the word.
-            return listOfNames[consonantRandom].ToString();
+            return listOfNames[nameRandom];
 
 
         }
@@ -601,12 +601,12 @@ namespace SolsaLin
 
             // The parts we are using to build our number string.
             string finalWord = string.Empty;
-            string consonant = string.Empty;
+            string digit = string.Empty;
 
-            // Valid letters in our words.
+            // Valid digits.
             string[] digits = new string[10] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0" };
 
-            // Convert letters into a list.
+            // Convert digits into a list.
             List<string> listOfDigits = new List<string>();
             listOfDigits.AddRange(digits);
 
@@ -617,13 +617,13 @@ namespace SolsaLin
             {
 
                 // Get random number using the size of the list to get a valid string.
-                int consonantRandom = RandomI(listOfDigits);
+                int digitRandom = RandomIndex(listOfDigits);
 
                 // Pick a random value from our initial arrays.
-                consonant = listOfDigits[consonantRandom].ToString();
+                digit = listOfDigits[digitRandom];
 
-                // Assemble the letters into words.
-                finalWord = finalWord + consonant;
+                // Assemble the digits into the string.
+                finalWord = finalWord + digit;
 
                 // This provides the while loop a way to end, by reducing the variables value for the next pass through and thus
                 // we don't have an infinite loop.

@@ -13,13 +13,13 @@ namespace SolsaLin
         public PrivateLinkKey(string inKey)
         {
             CustomAuthkey customAuthkey = new CustomAuthkey();
-            RandomValues rndx = new RandomValues();
+            RandomValues randomValues = new RandomValues();
 
             // Three parts: a code from inKey, a random word, and a code from a second, separately
             // drawn word with inKey appended. A null or empty inKey throws ArgumentNullException
             // in the first totp call, before any word is drawn. For a 16-character inKey the
             // middle part is 32 to 64 characters, because each pair adds 2 to 4.
-            authKey = customAuthkey.totp(inKey) + rndx.RandomWord(inKey.Length) + customAuthkey.totp(rndx.RandomWord(inKey.Length) + inKey);
+            authKey = customAuthkey.totp(inKey) + randomValues.RandomWord(inKey.Length) + customAuthkey.totp(randomValues.RandomWord(inKey.Length) + inKey);
 
         }
 
@@ -31,10 +31,10 @@ namespace SolsaLin
             /// </summary>
             public string totp(string key)
             {
-                Totp totp_01 = new Totp(Base32Encoding.ToBytes(key));
-                string toptpString01 = totp_01.ComputeTotp();
-                int dummyInt = totp_01.RemainingSeconds();
-                return toptpString01;
+                Totp totp = new Totp(Base32Encoding.ToBytes(key));
+                string code = totp.ComputeTotp();
+                totp.RemainingSeconds();
+                return code;
             }
 
             private class Totp
@@ -251,7 +251,7 @@ namespace SolsaLin
         private class RandomValues
         {
             //randomiza numero
-            private int RandomI(List<string> list)
+            private int RandomIndex(List<string> list)
             {
                 // Returns 0 to Count - 1. An empty list makes GetInt32 throw
                 // ArgumentOutOfRangeException.
@@ -259,40 +259,40 @@ namespace SolsaLin
             }
             /// <summary>
             /// Each pass appends one fragment from each list, so lengthx2 counts pairs, not
-            /// characters. A value of 0 leaves kk empty, and Remove(1) then throws
+            /// characters. A value of 0 leaves the word empty, and Remove(1) then throws
             /// ArgumentOutOfRangeException.
             /// </summary>
             public string RandomWord(int lengthx2)
             {
-                string kk = string.Empty;
-                string slice = string.Empty;
-                string slice2 = string.Empty;
+                string word = string.Empty;
+                string consonant = string.Empty;
+                string vowel = string.Empty;
 
                 // lista de consoantes
-                string[] t1 = new string[] { "b", "c", "d", "f", "g", "h", "j", "k", "l", "m", "n", "p", "r", "s", "t", "w", "bl", "fl", "gl", "kl", "ch", "wl", "Z", "X", "y", "wD" };
+                string[] consonants = new string[] { "b", "c", "d", "f", "g", "h", "j", "k", "l", "m", "n", "p", "r", "s", "t", "w", "bl", "fl", "gl", "kl", "ch", "wl", "Z", "X", "y", "wD" };
                 // lista de vogais
-                string[] t2 = new string[] { "a", "e", "i", "o", "y", "u", "ae", "Qw", "we", "Rd", "sD", "qA", "dG", "hF", "DF", "rH" };
-                List<string> t11 = new List<string>();
-                t11.AddRange(t1);
-                List<string> t22 = new List<string>();
-                t22.AddRange(t2);
+                string[] vowels = new string[] { "a", "e", "i", "o", "y", "u", "ae", "Qw", "we", "Rd", "sD", "qA", "dG", "hF", "DF", "rH" };
+                List<string> listOfConsonants = new List<string>();
+                listOfConsonants.AddRange(consonants);
+                List<string> listOfVowels = new List<string>();
+                listOfVowels.AddRange(vowels);
 
                 // este loop faz a palavra
                 for (; lengthx2 != 0; --lengthx2)
                 {
-                    int ri = RandomI(t11);
-                    int ri2 = RandomI(t22);
+                    int consonantIndex = RandomIndex(listOfConsonants);
+                    int vowelIndex = RandomIndex(listOfVowels);
 
                     // converte index de lista de vogais para fragmento
-                    slice = t11[ri].ToString();
-                    slice2 = t22[ri2].ToString();
+                    consonant = listOfConsonants[consonantIndex];
+                    vowel = listOfVowels[vowelIndex];
 
-                    kk = kk + slice + slice2;
+                    word = word + consonant + vowel;
                 }
                 // dá upper case à primeira letra
-                kk = kk.Remove(1).ToUpper() + kk.Substring(1);
+                word = word.Remove(1).ToUpper() + word.Substring(1);
 
-                return kk;
+                return word;
             }
         }
     }
