@@ -41,7 +41,7 @@ namespace SyraNia
         {
           Thread.MemoryBarrier();
         }
-        while (isbusy.Equals(true) && busy);
+        while (isbusy && busy);
       }
       catch (Exception)
       {
